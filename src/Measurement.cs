@@ -1,0 +1,9 @@
+namespace vera_queen
+{
+    public record Measurement
+    {
+        public string Name { get; init; }
+        public decimal MilligramPerLiter { get; init; }
+        public decimal StandardDeviation { get; init; }
+    }
+}
