@@ -192,6 +192,16 @@ namespace vera_queen
             return await SerializedCommand(fullCommand);
         }
 
+        /// <summary>
+        /// Sends a text command. With isDone, each line of the response goes to it, and the
+        /// response comes back when a line satisfied it, null when none did.
+        /// </summary>
+        public async Task<string> SendAsync(string command, Func<string, bool> isDone = null)
+        {
+            var response = await SerializedCommand(command);
+            return isDone == null || response.Split('\n').Any(isDone) ? response : null;
+        }
+
         public void Shutdown()
         {
             vera_shutdown();

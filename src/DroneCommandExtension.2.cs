@@ -8,7 +8,7 @@ namespace vera_queen
     /// <summary>
     /// Each of these methods map to a Drone command.
     /// </summary>
-    public static class DroneCommandExtension
+    public static partial class DroneCommandExtension
     {
         /// <summary>
         /// The sample loop command runs an analysis of the given loop
@@ -89,39 +89,6 @@ namespace vera_queen
         }
 
         /// <summary>
-        /// This command cleans out the GC.
-        /// </summary>
-        public static Task Clean(this Drone drone)
-        {
-            return drone.SendAsync("CLEAN 1");
-        }
-
-        /// <summary>
-        /// This command "swaps the pumps" from one sample system to another.
-        /// First time it is executed, V2 and V3 positions are swapped so that the C7+ is sampled.
-        /// Second time it is executed, V2 and V3 positions are restore to the defaults.
-        /// The +300 mL vial can only be sampled by one system or the other and does not interfere
-        /// with the parallel option.
-        /// </summary>
-        public static Task SwapSensor(this Drone drone)
-        {
-            return drone.SendAsync("SWAP_SENSOR");
-        }
-
-        /// <summary>
-        /// This command calibrates the sensor.
-        /// </summary>
-        public static async Task Calibrate(this Drone drone)
-        {
-            // FORCE_HE is sent only after CALIBRATE completes, so a failure in the first command
-            // skips the second.
-            await drone.SendAsync("CALIBRATE 20 1");
-
-            await drone.SendAsync("FORCE_HE 1");
-        }
-
-
-        /// <summary>
         /// Read the heater status
         /// </summary>
         public static async Task<bool> ReadHeaterStatus(this Drone drone)
@@ -133,7 +100,7 @@ namespace vera_queen
                 return message.ToLowerInvariant().Contains("heater controller on");
             });
 
-            return output == null;
+            return output != null;
         }
 
 

@@ -3,8 +3,11 @@ using System.Globalization;
 
 namespace vera_queen
 {
-    public static class Format
+    public static partial class Format
     {
+        /// <summary>
+        /// Null renders as ∞, matching the unlimited meaning of a null TotalLoopCount.
+        /// </summary>
         public static string ValueOrInfinity(int? x) {
             return x.HasValue ? string.Format(CultureInfo.InvariantCulture, "{0}", x) : "∞";
         }

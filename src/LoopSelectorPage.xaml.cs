@@ -35,7 +35,7 @@ namespace vera_queen
         }
 
         /// <summary>
-        /// This awaits the whole run, including the one-minute waits after each loop. The page
+        /// This awaits the whole run, including the repeat-time waits between loops. The page
         /// itself switches to Experiment as soon as StartAction is dispatched.
         /// </summary>
         private async void Start_Click(object sender, RoutedEventArgs e)

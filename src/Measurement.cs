@@ -1,6 +1,6 @@
 namespace vera_queen
 {
-    public record Measurement
+    public partial record Measurement
     {
         public string Name { get; init; }
         public decimal MilligramPerLiter { get; init; }

@@ -14,7 +14,7 @@ namespace vera_queen
         }
 
         /// <summary>
-        /// Starting resets LoopIndex to 0 and clears Aborting, so the driver numbers loops from 1.
+        /// Starting resets LoopIndex to 0 and clears Aborting; the driver numbers loops from 0.
         /// It also switches to the Experiment page immediately.
         /// </summary>
         public static State OnStart(State state, StartAction a)
@@ -56,7 +56,7 @@ namespace vera_queen
         }
 
         /// <summary>
-        /// LoopIndex takes the 1-based loop number passed by the driver.
+        /// LoopIndex takes the 0-based loop number passed by the driver.
         /// </summary>
         public static State OnLoop(State state, LoopAction action)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Threading;
 
 namespace vera_queen.Reduxed
@@ -28,6 +29,40 @@ namespace vera_queen.Reduxed
         }
 
         public void Add(Action action) => actions.Add(action);
+
+        /// <summary>
+        /// Adds one action that subscribes apply to source when not subscribed, and disposes the
+        /// subscription when subscribed.
+        /// </summary>
+        public UIReadBinder Bind<T>(IObservable<T> source, Action<T> apply)
+        {
+            IDisposable subscription = null;
+            Add(() =>
+            {
+                if (subscription == null)
+                {
+                    subscription = source.Subscribe(apply);
+                }
+                else
+                {
+                    subscription.Dispose();
+                    subscription = null;
+                }
+            });
+            return this;
+        }
+
+        public UIReadBinder BindEnabled(UIElement element, IObservable<bool> source) =>
+            Bind(source, enabled => element.IsEnabled = enabled);
+
+        public UIReadBinder BindEnabled(UIElement[] elements, IObservable<bool> source) =>
+            Bind(source, enabled => Array.ForEach(elements, element => element.IsEnabled = enabled));
+
+        public UIReadBinder BindVisibility(UIElement element, IObservable<Visibility> source) =>
+            Bind(source, visibility => element.Visibility = visibility);
+
+        public UIReadBinder BindText(TextBlock text, IObservable<string> source) =>
+            Bind(source, value => text.Text = value);
 
         public void Arm()
         {

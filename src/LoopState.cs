@@ -1,0 +1,9 @@
+namespace vera_queen
+{
+    public enum LoopState
+    {
+        Done,
+        Measuring,
+        Waiting
+    }
+}

@@ -1,0 +1,7 @@
+namespace vera_queen.Reduxed
+{
+    public interface IActionDispatcher
+    {
+        void Dispatch(object action);
+    }
+}
