@@ -105,14 +105,14 @@ namespace vera_queen.Tests
             };
             foreach (var job in jobs)
             {
-                bool? inOtherProcess = null;
-                analyser.Drone.OnText = text => inOtherProcess = text == job.Said ? analyser.State.InOtherProcess : inOtherProcess;
+                var said = (Text: "", InOtherProcess: false);
+                analyser.Drone.OnText = text => said = (text, analyser.State.InOtherProcess);
 
                 analyser.Dispatcher.Dispatch(job.Started);
                 await job.Command(analyser.Drone);
                 analyser.Dispatcher.Dispatch(job.Done);
 
-                Assert.True(inOtherProcess);
+                Assert.Equal((job.Said, true), said);
                 Assert.False(analyser.State.InOtherProcess);
             }
         }
