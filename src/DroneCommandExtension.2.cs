@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -75,8 +76,8 @@ namespace vera_queen
                              System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries)
                         select new Measurement(
                             GasColumn: (GasColumn)int.Parse(kv[0]),
-                            MilligramPerLiter: double.Parse(kv[2]),
-                            StandardDeviation: double.Parse(error[1].Replace("=", ""), System.Globalization.NumberStyles.Float)
+                            MilligramPerLiter: double.Parse(kv[2], CultureInfo.InvariantCulture),
+                            StandardDeviation: double.Parse(error[1].Replace("=", ""), System.Globalization.NumberStyles.Float, CultureInfo.InvariantCulture)
                         )).ToArray();
 
             // Example: "1 : CH4 PPM : 1223.09 %err = 9.29" splits on "err" and then on ":", "PPM",
@@ -84,7 +85,7 @@ namespace vera_queen
             // cast straight to GasColumn. The PPM and %err figures are stored unconverted in
             // MilligramPerLiter and StandardDeviation. If the header is missing, LastIndexOf gives
             // -1 and scanning starts at line 0. If no later line contains PPM, the array is empty.
-            // Parsing uses the current culture and throws on a malformed result line.
+            // Parsing uses the invariant culture and throws on a malformed result line.
             return result;
         }
 
@@ -129,8 +130,8 @@ namespace vera_queen
             // We want the second row
             string line = lines[2];
 
-            // Split by tab. Find the ENERGY column
-            string[] columns = line.Split(new string[] { "\t" }, StringSplitOptions.None);
+            // Split by comma. Find the ENERGY column
+            string[] columns = line.Split(new string[] { "," }, StringSplitOptions.None);
 
             // Convert to integer
             int energy = int.Parse(columns[4]);
@@ -159,22 +160,22 @@ namespace vera_queen
             // Get the second line in the CSV file and split into columns
             string[] columns = lines[1].Split(new string[] {","}, System.StringSplitOptions.None);
 
-            // Values parse with the current culture. A missing or non-numeric column throws, and
+            // Values parse with the invariant culture. A missing or non-numeric column throws, and
             // no partial result is returned.
             var result = new TemperatureAndVoltage
             {
-                STACK_3V3 = double.Parse(columns[0]),
-                STACK_5V = double.Parse(columns[1]),
-                STACK_12V = double.Parse(columns[2]),
+                STACK_3V3 = double.Parse(columns[0], CultureInfo.InvariantCulture),
+                STACK_5V = double.Parse(columns[1], CultureInfo.InvariantCulture),
+                STACK_12V = double.Parse(columns[2], CultureInfo.InvariantCulture),
 
-                LEFT_COLUMN_TEMP = double.Parse(columns[3]),
-                LEFT_COLUMN_TEMP_TGT = double.Parse(columns[4]),
+                LEFT_COLUMN_TEMP = double.Parse(columns[3], CultureInfo.InvariantCulture),
+                LEFT_COLUMN_TEMP_TGT = double.Parse(columns[4], CultureInfo.InvariantCulture),
 
-                RIGHT_COLUMN_TEMP = double.Parse(columns[5]),
-                RIGHT_COLUMN_TEMP_TGT = double.Parse(columns[6]),
+                RIGHT_COLUMN_TEMP = double.Parse(columns[5], CultureInfo.InvariantCulture),
+                RIGHT_COLUMN_TEMP_TGT = double.Parse(columns[6], CultureInfo.InvariantCulture),
 
-                OVEN_TEMP = double.Parse(columns[7]),
-                OVEN_TEMP_TGT = double.Parse(columns[8])
+                OVEN_TEMP = double.Parse(columns[7], CultureInfo.InvariantCulture),
+                OVEN_TEMP_TGT = double.Parse(columns[8], CultureInfo.InvariantCulture)
             };
 
             return result;

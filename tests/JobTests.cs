@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reactive.Linq;
@@ -130,6 +131,7 @@ namespace vera_queen.Tests
         [Fact]
         public async Task SampleLoopParsesEveryColumnAndFailsOnItsErrorReply()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var measurements = await analyser.Drone.SampleLoop(1);
 
             Assert.Equal(Enumerable.Range(1, 11), measurements.Select(m => (int)m.GasColumn));
@@ -146,6 +148,7 @@ namespace vera_queen.Tests
         [Fact]
         public async Task ReadingsParseTheirReplies()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var values = await analyser.Drone.ReadTemperatureAndVoltage();
 
             Assert.Equal(new[] { 3.31, 5.02, 12.04, 59.8, 60, 70.1, 70, 79.8, 80 }, new[] {
