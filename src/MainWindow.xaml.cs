@@ -34,15 +34,13 @@ namespace vera_queen
         /// </summary>
         public static Control ControlFor(PageId page, IServiceProvider provider)
         {
-            Control control = page switch
+            return page switch
             {
                 PageId.ProcessSelector => provider.GetRequiredService<ProcessSelectorPage>(),
                 PageId.LoopSelector => provider.GetRequiredService<LoopSelectorPage>(),
                 PageId.Experiment => provider.GetRequiredService<ExperimentPage>(),
                 _ => throw new NotImplementedException()
             };
-
-            return control;
         }
 
         public void AppendText(string text)
